@@ -1,0 +1,20 @@
+using TMPro;
+using UnityEngine;
+
+public class DropdownSample : MonoBehaviour
+{
+    [SerializeField]
+    private TextMeshProUGUI text;
+    [SerializeField]
+    private TMP_Dropdown dropdownWithoutPlaceholder;
+    [SerializeField]
+    private TMP_Dropdown dropdownWithPlaceholder;
+
+    public void OnButtonClick()
+    {
+        // Only the placeholder dropdown is checked, where -1 means nothing is selected.
+        text.text = dropdownWithPlaceholder.value > -1 ? "Selected values:\n"
+            + dropdownWithoutPlaceholder.value + " - " + dropdownWithPlaceholder.value :
+            "Error: Please make a selection";
+    }
+}

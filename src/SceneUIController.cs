@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UIElements;
+
+public class SceneUIController : MonoBehaviour
+{
+    [SerializeField]
+    VisualElement mainMenuUI;
+    [SerializeField]
+    VisualElement panelPause;
+    [SerializeField]
+    VisualElement panelInventory;
+
+    void Start()
+    {
+        UpdateUI();
+    }
+
+    public void UpdateUI()
+    {
+    }
+}
