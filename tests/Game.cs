@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The tests share the engine's static state and the console: one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A run of the game through the play host, with PlayerPrefs in a file of its own and the printed
+/// output kept for the test to read.
+/// </summary>
+public sealed class Game : IDisposable
+{
+    private readonly StringWriter output = new StringWriter();
+    private readonly TextWriter console = Console.Out;
+
+    public GameHost Host { get; }
+
+    public Game(string prefsFile = null)
+    {
+        PlayerPrefs.FilePath = prefsFile ?? Path.GetTempFileName();
+        Console.SetOut(output);
+        UnityEngine.Random.InitState(1);
+        Host = new GameHost();
+    }
+
+    // Runs the commands and returns what they printed
+    public string Run(params string[] commands)
+    {
+        int start = output.GetStringBuilder().Length;
+        foreach (string command in commands) Host.Execute(command);
+        return output.ToString().Substring(start);
+    }
+
+    public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+    public void Dispose() => Console.SetOut(console);
+}
