@@ -26,9 +26,10 @@ namespace UnityEngine
         internal static string SceneName(int index) => index >= 0 && index < scenes.Count ? scenes[index].name : "";
         internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
 
-        // Forgets every object, scene and timer, as a new start of the engine
+        // Destroys every object and forgets every scene and timer, as a new start of the engine
         public static void Reset()
         {
+            foreach (GameObject go in objects.Where(o => o.transform.parent is null).ToList()) DestroyNow(go);
             objects.Clear();
             pending.Clear();
             destroys.Clear();
@@ -98,6 +99,19 @@ namespace UnityEngine
                 if (!c.done && c.wait is WaitForEndOfFrame) c.Step();
             }
             coroutines.RemoveAll(c => c.done);
+            DestroyDue();
+            if (sceneToLoad >= 0)
+            {
+                int index = sceneToLoad;
+                sceneToLoad = -1;
+                LoadNow(index);
+                // What the new scene's Awake destroyed is gone before its first frame
+                DestroyDue();
+            }
+        }
+
+        static void DestroyDue()
+        {
             foreach (var d in destroys.ToList())
             {
                 if (d.due <= Time.now + 1e-6)
@@ -105,12 +119,6 @@ namespace UnityEngine
                     destroys.Remove(d);
                     DestroyNow(d.target);
                 }
-            }
-            if (sceneToLoad >= 0)
-            {
-                int index = sceneToLoad;
-                sceneToLoad = -1;
-                LoadNow(index);
             }
         }
 

@@ -115,10 +115,11 @@ namespace UnityEngine.InputSystem
         internal void Update()
         {
             bool down = (held || pressOnce) && enabled;
-            pressOnce = false;
-            pressedThisFrame = down && !pressed;
+            // A press by the host is a new press even if the last one has not been released yet
+            pressedThisFrame = down && (!pressed || pressOnce);
             bool releasedNow = !down && pressed;
             pressed = down;
+            pressOnce = false;
             var context = new CallbackContext { action = this };
             if (pressedThisFrame)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UIElements;
 using Xunit;
 
 // The tests share the engine's static state and the console: one at a time
@@ -34,6 +35,9 @@ public sealed class Game : IDisposable
     }
 
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+    public static T Element<T>(string name) where T : VisualElement =>
+        UnityEngine.Object.FindFirstObjectByType<UIDocument>().rootVisualElement.Q<T>(name);
 
     public void Dispose() => Console.SetOut(console);
 }
