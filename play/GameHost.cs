@@ -18,6 +18,8 @@ public class GameHost
 
     public bool Running { get; private set; } = true;
 
+    public InputActionAsset Input => scenes.input;
+
     public GameHost()
     {
         Engine.Reset();

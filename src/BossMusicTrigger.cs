@@ -44,8 +44,7 @@ public class BossMusicTrigger : MonoBehaviour
         if (AudioManager.instance != null)
         {
             Debug.Log("[BossMusicTrigger] Boss fight ended - switching back to dungeon music!");
-            // The track chosen when the fight ends is MAIN_MENU.
-            AudioManager.instance.SetSceneMusic(SceneMusic.MAIN_MENU);
+            AudioManager.instance.SetSceneMusic(SceneMusic.DUNGEON);
         }
         
         // Animate saturation back to normal (-100 -> 0)

@@ -26,6 +26,9 @@ public sealed class Game : IDisposable
         Host = new GameHost();
     }
 
+    // All that the run has printed
+    public string Output => output.ToString();
+
     // Runs the commands and returns what they printed
     public string Run(params string[] commands)
     {
