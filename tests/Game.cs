@@ -39,6 +39,19 @@ public sealed class Game : IDisposable
 
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
+    public static void Put(string name, float x, float y) => GameObject.Find(name).transform.position = new Vector3(x, y, 0f);
+
+    // Active objects of that name
+    public static int Count(string name)
+    {
+        int count = 0;
+        foreach (Transform t in UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsSortMode.None))
+        {
+            if (t.name == name) count++;
+        }
+        return count;
+    }
+
     public static T Element<T>(string name) where T : VisualElement =>
         UnityEngine.Object.FindFirstObjectByType<UIDocument>().rootVisualElement.Q<T>(name);
 

@@ -16,8 +16,6 @@ public class LevelTests
 
     private static Transform Player => GameObject.Find("Player").transform;
 
-    private static void Put(string name, float x, float y) => GameObject.Find(name).transform.position = new Vector3(x, y, 0f);
-
     // Runs frames until the object is gone; its last place and the frames it took
     private static (Vector3 place, int frames) Follow(Game game, string name)
     {
@@ -77,7 +75,7 @@ public class LevelTests
     {
         using Game game = Level();
         Game.Find<EnemyMovement>("SprayEnemy").enabled = false;
-        Put("SprayEnemy", 0f, -3f);
+        Game.Put("SprayEnemy", 0f, -3f);
         game.Run(Mouse(0f, -3f), "press Attack", "wait 40");
         Assert.Equal(15f, Game.Find<HealthManager>("SprayEnemy").CurrentHealth);
         Assert.Null(GameObject.Find("Note1(Clone)"));
@@ -92,7 +90,7 @@ public class LevelTests
         HealthManager target = Game.Find<HealthManager>("SprayEnemy");
         // A target that stays and holds its fire
         Game.Find<EnemyMovement>("SprayEnemy").enabled = false;
-        Put("SprayEnemy", 0f, -3f);
+        Game.Put("SprayEnemy", 0f, -3f);
         game.Run(Mouse(0f, -3f));
 
         // A sure crit: 5 x 1.5
@@ -124,12 +122,7 @@ public class LevelTests
         Player.GetComponent<PlayerStatsController>().hasMachineGun = true;
         // 0.5 s of held fire: a chain every 0.1 s
         game.Run(Mouse(6f, -3f), "hold Attack", "wait 25", "release Attack");
-        int chains = 0;
-        foreach (Transform t in Object.FindObjectsByType<Transform>(FindObjectsSortMode.None))
-        {
-            if (t.name == "Note1(Clone)") chains++;
-        }
-        Assert.InRange(chains, 4, 6);
+        Assert.InRange(Game.Count("Note1(Clone)"), 4, 6);
     }
 
     [Fact]
@@ -155,15 +148,10 @@ public class LevelTests
     public void ChestOpensOnceNextToThePlayer()
     {
         using Game game = Level();
-        Put("Player", -5f, -0.3f);
+        Game.Put("Player", -5f, -0.3f);
         game.Run("wait 1", "press Interact", "wait 1");
         Assert.True(Game.Find<Animator>("Chest").GetBool("open"));
-        int loot = 0;
-        foreach (Transform t in Object.FindObjectsByType<Transform>(FindObjectsSortMode.None))
-        {
-            if (t.name.StartsWith("Loot") && t.name.EndsWith("(Clone)")) loot++;
-        }
-        Assert.Equal(2, loot);
+        Assert.Equal(2, Game.Count("LootLuteString(Clone)") + Game.Count("LootMetronome(Clone)"));
         Assert.DoesNotContain("Chest opened", game.Run("press Interact", "wait 1"));
     }
 
@@ -178,7 +166,7 @@ public class LevelTests
         game.Run("press Inventory", "wait 1");
         for (int i = 0; i < 5; i++)
         {
-            Put("Player", -4f + 2f * i, -5f);
+            Game.Put("Player", -4f + 2f * i, -5f);
             game.Run("wait 2");
             Assert.Null(GameObject.Find(names[i] + "Collectible"));
             Assert.Contains(icons[i], game.Run("show"));
@@ -196,7 +184,7 @@ public class LevelTests
     public void ItemPickupGoesIntoTheInventory()
     {
         using Game game = Level();
-        Put("Player", -3f, 2f);
+        Game.Put("Player", -3f, 2f);
         game.Run("wait 2");
         Assert.Equal("Tuning Fork", Player.GetComponent<InventoryManager>().items[0].itemName);
         Assert.Null(GameObject.Find("ItemPickup"));
@@ -209,7 +197,7 @@ public class LevelTests
         var health = Player.GetComponent<HealthManager>();
         health.SetMaxHealth(100f);
         game.Run("wait 30");
-        Put("Player", 3f, 2f);
+        Game.Put("Player", 3f, 2f);
         game.Run("wait 10");
         Assert.Equal(100f, health.CurrentHealth);
         game.Run("send Spikes EnableDamage", "wait 1");
