@@ -287,7 +287,7 @@ namespace UnityEngine
                 if (t == typeof(string)) f.SetValue(target, "");
                 else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
                 else if (typeof(UnityEventBase).IsAssignableFrom(t) || (t.IsClass && !typeof(Object).IsAssignableFrom(t)
-                    && (t.IsSerializable || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))))
+                    && (t.IsDefined(typeof(SerializableAttribute), false) || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)))))
                     f.SetValue(target, Activator.CreateInstance(t, true));
             }
         }
@@ -299,7 +299,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool engineOwn = t.Assembly == typeof(Object).Assembly;
-                    if (f.IsInitOnly || f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (engineOwn || f.IsPublic || f.IsDefined(typeof(SerializeField))) yield return f;
                 }
             }
