@@ -77,13 +77,7 @@ public class EnemyTests
         Game.Put("SprayEnemy", 18f, 5f);
         Game.Put("Player", 18f, 10f);
         float health = PlayerHealth.CurrentHealth;
-        Transform shot = WaitFor(game, "EnemyProjectile(Clone)", 100).transform;
-        float lastY = shot.position.y;
-        while (shot != null)
-        {
-            lastY = shot.position.y;
-            game.Run("wait 1");
-        }
+        float lastY = game.Follow(WaitFor(game, "EnemyProjectile(Clone)", 100).transform).place.y;
         Assert.InRange(lastY, 6.5f, 8.5f);
         Assert.Equal(health, PlayerHealth.CurrentHealth);
         GameObject held = WaitFor(game, "EnemyProjectile(Clone)", 100);
@@ -208,13 +202,7 @@ public class EnemyTests
 
         // Another one flies on to a wall
         Game.Put("Player", 34f, 0f);
-        bullet = WaitFor(game, "BossBullet(Clone)").transform;
-        Vector3 last = bullet.position;
-        while (bullet != null)
-        {
-            last = bullet.position;
-            game.Run("wait 1");
-        }
+        Vector3 last = game.Follow(WaitFor(game, "BossBullet(Clone)").transform).place;
         Assert.True(last.x > 38.5f || last.x < -7.9f || Mathf.Abs(last.y) > 6.5f, $"{last}");
 
         // A puddle explodes after its delay, within its radius

@@ -37,6 +37,19 @@ public sealed class Game : IDisposable
         return output.ToString().Substring(start);
     }
 
+    // Runs frames until the object is gone; its last place and the frames it took
+    public (Vector3 place, int frames) Follow(Transform target)
+    {
+        Vector3 place = Vector3.zero;
+        int frames = 0;
+        for (; target != null; frames++)
+        {
+            place = target.position;
+            Run("wait 1");
+        }
+        return (place, frames);
+    }
+
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
     public static void Put(string name, float x, float y) => GameObject.Find(name).transform.position = new Vector3(x, y, 0f);

@@ -16,19 +16,6 @@ public class LevelTests
 
     private static Transform Player => GameObject.Find("Player").transform;
 
-    // Runs frames until the object is gone; its last place and the frames it took
-    private static (Vector3 place, int frames) Follow(Game game, string name)
-    {
-        Vector3 place = Vector3.zero;
-        int frames = 0;
-        for (; GameObject.Find(name) != null; frames++)
-        {
-            place = GameObject.Find(name).transform.position;
-            game.Run("wait 1");
-        }
-        return (place, frames);
-    }
-
     // The mouse on the world point (the camera is at the origin, 108 pixels a unit)
     private static string Mouse(float x, float y) => $"mouse {960 + x * 108} {540 + y * 108}";
 
@@ -60,7 +47,7 @@ public class LevelTests
         game.Run(Mouse(6f, -3f), "press Attack", "wait 1");
         Assert.NotNull(GameObject.Find("Note1(Clone)"));
         Assert.Null(GameObject.Find("Note2(Clone)"));
-        Vector3 last = Follow(game, "Note1(Clone)").place;
+        Vector3 last = game.Follow(GameObject.Find("Note1(Clone)").transform).place;
         game.Run("wait 1");
         Transform second = GameObject.Find("Note2(Clone)").transform;
         Assert.True(Vector3.Distance(last, second.position) < 0.5f, $"{last} {second.position}");
@@ -139,7 +126,7 @@ public class LevelTests
 
         // Left to the wall, well before the note's two seconds
         game.Run(Mouse(-9f, 0f), "press Attack", "wait 1");
-        (Vector3 place, int frames) = Follow(game, "Note1(Clone)");
+        (Vector3 place, int frames) = game.Follow(GameObject.Find("Note1(Clone)").transform);
         Assert.InRange(place.x, -8.8f, -8f);
         Assert.True(frames < 50);
     }
