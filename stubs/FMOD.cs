@@ -37,12 +37,6 @@ namespace FMOD.Studio
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "[FMOD] {0} {1} = {2}", path, name, value));
             return RESULT.OK;
         }
-
-        public RESULT getParameterByName(string name, out float value)
-        {
-            value = 0f;
-            return isValid() && parameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
     }
 
     public struct Bus
@@ -55,12 +49,6 @@ namespace FMOD.Studio
             if (volumes.TryGetValue(path, out float old) && old == volume) return RESULT.OK;
             volumes[path] = volume;
             Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "[FMOD] {0} volume {1}", path, volume));
-            return RESULT.OK;
-        }
-
-        public RESULT getVolume(out float volume)
-        {
-            if (!volumes.TryGetValue(path, out volume)) volume = 1f;
             return RESULT.OK;
         }
     }
