@@ -74,9 +74,10 @@ namespace UnityEngine
             frameCount++;
             InputSystem.InputSystem.Update();
             Time.now += Time.deltaTime;
-            foreach (Behaviour b in Live<Behaviour>().Where(b => b.awoken && !b.started && b.enabledState))
+            foreach (Behaviour b in Live<Behaviour>())
             {
-                if (!b.started && b.isActiveAndEnabled && b.Alive)
+                // Checked one by one: a Start may turn off or destroy the others
+                if (b.awoken && !b.started && b.isActiveAndEnabled && b.Alive)
                 {
                     b.started = true;
                     Message(b, "Start");

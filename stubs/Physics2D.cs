@@ -94,7 +94,6 @@ namespace UnityEngine
         }
 
         internal bool Overlaps(Shape shape) => Shapes().Any(s => s.Overlaps(shape));
-        internal bool Overlaps(Collider2D other) => other.Shapes().Any(Overlaps);
     }
 
     public class CircleCollider2D : Collider2D
@@ -161,15 +160,18 @@ namespace UnityEngine
                 body.position += body.linearVelocity * Time.fixedDeltaTime;
 
             List<Collider2D> colliders = Colliders();
+            // Each collider's body and shapes, found once a step
+            List<Rigidbody2D> bodies = colliders.Select(c => c.attachedRigidbody).ToList();
+            List<List<Shape>> shapes = colliders.Select(c => c.Shapes().ToList()).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
                     if (!(a.isTrigger || b.isTrigger) || (ra is null && rb is null) || ra == (object)rb) continue;
-                    if (a.Overlaps(b)) now.Add((a, b));
+                    if (shapes[i].Any(sa => shapes[j].Any(sa.Overlaps))) now.Add((a, b));
                 }
             }
             foreach (var pair in now)
