@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using FMODUnity;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.InputSystem;
@@ -34,9 +35,12 @@ public class Scenes
     private static readonly int PlayerLayer = LayerMask.NameToLayer("Player");
     private static readonly int EnemyLayer = LayerMask.NameToLayer("Enemy");
     private static readonly int ObstacleLayer = LayerMask.NameToLayer("Obstacle");
+    private static readonly int AreaLayer = LayerMask.NameToLayer("Ignore Raycast");
 
     public Scenes()
     {
+        // The project's layer collision matrix
+        Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerBullet"), AreaLayer);
         string folder = AppContext.BaseDirectory;
         input = InputActionAsset.FromJson(File.ReadAllText(Path.Combine(folder, "GameInput.inputactions")));
         move = InputActionReference.Create(input.FindAction("Player/Move"));
@@ -102,6 +106,8 @@ public class Scenes
         Add<EnemyAttack>(meleeEnemy, new { ea = meleeStats, animator = meleeEnemy.GetComponent<Animator>(), cooldown = 1f });
         Add<EnemySpawnController>(meleeEnemy, new { ea = meleeStats });
         Add<pencilAttack>(meleeEnemy, new { animator = meleeEnemy.GetComponent<Animator>() });
+        // The inspector's onDied entry
+        UnityEventTools.AddBoolPersistentListener(meleeEnemy.GetComponent<HealthManager>().onDied, meleeEnemy.SetActive, false);
 
         GameObject bullet = Prefab("BossBullet");
         Add<Rigidbody2D>(bullet);
@@ -168,6 +174,7 @@ public class Scenes
             tilePairs = new[] { new TileReplacer.TilePair { placeholderTile = placeholderTile, finalTile = groundTile } } });
 
         GameObject player = Player();
+        camera.transform.SetParent(player.transform, false);
 
         // Walls, fence and boxes
         Wall("WallLeft", -9f, 0f, 1f, 16f);
@@ -201,7 +208,7 @@ public class Scenes
         var spawnPoints = new EnemySpawnPoint[2];
         for (int i = 0; i < 2; i++)
             spawnPoints[i] = Add<EnemySpawnPoint>(Obj("SpawnPoint" + (i + 1), 13f, i == 0 ? 2f : -2f), new { enemyPrefab = meleeEnemy, minSpawnTime = 1f, maxSpawnTime = 2f });
-        GameObject room = Obj("CombatRoom", 12f, 0f);
+        GameObject room = Obj("CombatRoom", 12f, 0f, layer: AreaLayer);
         Add<BoxCollider2D>(room, new { size = new Vector2(4f, 6f), isTrigger = true });
         Add<RoomCombatController>(room, new { spawnPoints, lockTilemap = roomLock, spawnDuration = 5f });
 
@@ -210,17 +217,18 @@ public class Scenes
         Enemy(spray, rangedStats, EnemyMovement.AttackType.Ranged, 30f);
         Add<EnemySpawnController>(spray, new { ea = rangedStats });
         Add<sprayEnemy>(spray, new { animator = spray.GetComponent<Animator>() });
+        UnityEventTools.AddBoolPersistentListener(spray.GetComponent<HealthManager>().onDied, spray.SetActive, false);
 
         // Arena lock, boss area and the boss's spawn point
         GameObject arenaLock = Tiles("ArenaLock", "wall", lockTile, false,
             new Vector3Int(23, -3), new Vector3Int(23, -2), new Vector3Int(23, -1), new Vector3Int(23, 0), new Vector3Int(23, 1), new Vector3Int(23, 2));
-        GameObject arena = Obj("ArenaLockTrigger", 24f, 0f);
+        GameObject arena = Obj("ArenaLockTrigger", 24f, 0f, layer: AreaLayer);
         Add<BoxCollider2D>(arena, new { size = new Vector2(1f, 14f), isTrigger = true });
         Add<ArenaLockTrigger>(arena, new { lockTilemap = arenaLock });
-        GameObject bossArea = Obj("BossArea", 32f, 0f);
+        GameObject bossArea = Obj("BossArea", 32f, 0f, layer: AreaLayer);
         Add<BoxCollider2D>(bossArea, new { size = new Vector2(14f, 14f), isTrigger = true });
         Add<BossMusicTrigger>(bossArea);
-        GameObject bossSpawn = Obj("BossSpawnPoint", 34f, 0f);
+        GameObject bossSpawn = Obj("BossSpawnPoint", 34f, 0f, layer: AreaLayer);
         Add<CircleCollider2D>(bossSpawn, new { radius = 1f, isTrigger = true });
         Add<BossSpawnPoint>(bossSpawn, new { bossPrefab });
 

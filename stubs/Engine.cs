@@ -363,7 +363,10 @@ namespace UnityEngine
                 case Object o:
                     return map.TryGetValue(o, out Object mapped) ? mapped : o;
                 case UnityEventBase e:
-                    return Activator.CreateInstance(e.GetType(), true);
+                    // The inspector's entries stay, pointed at the copies
+                    var copy = (UnityEventBase)Activator.CreateInstance(e.GetType(), true);
+                    foreach (var call in e.persistent) copy.persistent.Add(((Object)CopyValue(call.target, map), call.method, call.argument));
+                    return copy;
                 case Array a:
                     var array = (Array)a.Clone();
                     for (int i = 0; i < array.Length; i++) array.SetValue(CopyValue(array.GetValue(i), map), i);

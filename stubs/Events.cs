@@ -1,6 +1,8 @@
-// Stand-in for UnityEngine.Events: UnityEvent with runtime listeners.
+// Stand-in for UnityEngine.Events: UnityEvent with runtime listeners and the inspector's entries,
+// which UnityEditor.Events.UnityEventTools adds and Instantiate copies onto the copied objects.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -11,6 +13,16 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
+        // The inspector's entries: an object's method with its argument
+        internal readonly List<(Object target, MethodInfo method, object argument)> persistent = new List<(Object, MethodInfo, object)>();
+
+        protected void InvokePersistent()
+        {
+            foreach (var call in persistent.ToArray())
+            {
+                if (call.target != null) call.method.Invoke(call.target, new[] { call.argument });
+            }
+        }
     }
 
     [Serializable]
@@ -23,6 +35,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (UnityAction call in listeners.ToArray()) call();
         }
     }
@@ -37,6 +50,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent();
             foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0);
         }
     }
@@ -51,7 +65,20 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1)
         {
+            InvokePersistent();
             foreach (UnityAction<T0, T1> call in listeners.ToArray()) call(arg0, arg1);
         }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    using UnityEngine.Events;
+
+    // The editor's way to add an inspector entry, used by the play host's scene code
+    public static class UnityEventTools
+    {
+        public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) =>
+            unityEvent.persistent.Add(((UnityEngine.Object)call.Target, call.Method, argument));
     }
 }

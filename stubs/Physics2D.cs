@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's 2D physics module: a plain one, with no gravity and no solid bodies
 // pushing each other. Bodies move by their velocity; overlapping colliders send trigger messages;
-// the queries are answered from the colliders in the scene.
+// the queries are answered from the colliders in the scene. The project's layer collision matrix
+// keeps the trigger pairs of ignored layers apart.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -146,8 +147,21 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~4;
 
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        static bool[,] ignoredLayers = new bool[32, 32];
 
-        internal static void Reset() => touching = new HashSet<(Collider2D, Collider2D)>();
+        internal static void Reset()
+        {
+            touching = new HashSet<(Collider2D, Collider2D)>();
+            ignoredLayers = new bool[32, 32];
+        }
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            ignoredLayers[layer1, layer2] = ignore;
+            ignoredLayers[layer2, layer1] = ignore;
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignoredLayers[layer1, layer2];
 
         static List<Collider2D> Colliders(int layerMask = ~0) =>
             Engine.SceneObjects().Where(go => (layerMask & (1 << go.layer)) != 0)
@@ -171,6 +185,7 @@ namespace UnityEngine
                     Collider2D a = colliders[i], b = colliders[j];
                     Rigidbody2D ra = bodies[i], rb = bodies[j];
                     if (!(a.isTrigger || b.isTrigger) || (ra is null && rb is null) || ra == (object)rb) continue;
+                    if (GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
                     if (shapes[i].Any(sa => shapes[j].Any(sa.Overlaps))) now.Add((a, b));
                 }
             }

@@ -27,6 +27,21 @@ public class EnemyTests
         return GameObject.Find(name);
     }
 
+    private static Transform Player => GameObject.Find("Player").transform;
+
+    // Holds Attack with the mouse on the target, as seen from the player at the camera's centre
+    private static void ShootAt(Game game, Transform target, int frames, float belowHealth = 1f)
+    {
+        var health = target.GetComponent<HealthManager>();
+        game.Run("hold Attack");
+        for (int i = 0; i < frames && target.gameObject.activeSelf && health.CurrentHealth >= belowHealth; i++)
+        {
+            Vector2 aim = target.position - Player.position;
+            game.Run($"mouse {960 + aim.x * 108} {540 + aim.y * 108}", "wait 1");
+        }
+        game.Run("release Attack");
+    }
+
     [Fact]
     public void MeleeEnemyWalksUpAttacksAndDealsDamage()
     {
@@ -118,11 +133,18 @@ public class EnemyTests
     }
 
     [Fact]
+    public void ADeadEnemyLeavesTheScene()
+    {
+        using Game game = Level();
+        Game.Find<HealthManager>("SprayEnemy").TakeDamage(20f);
+        Assert.DoesNotContain("SprayEnemy", game.Run("show"));
+    }
+
+    [Fact]
     public void CombatRoomLocksSpawnsAndUnlocksWhenAllHaveDied()
     {
         using Game game = Level();
-        Game.Put("Player", 12f, 0f);
-        game.Run("wait 2");
+        game.Run("hold Move 1 0", "wait 115", "release Move", "wait 2");
         GameObject roomLock = GameObject.Find("RoomLock");
         Assert.True(roomLock.activeSelf);
         game.Run("wait 260");
@@ -131,17 +153,20 @@ public class EnemyTests
         game.Run("wait 150");
         Assert.Equal(spawned, Game.Count("MeleeEnemy(Clone)"));
 
-        HealthManager[] enemies = Object.FindObjectsByType<HealthManager>(FindObjectsSortMode.None);
-        foreach (HealthManager enemy in enemies)
+        // Shot one at a time: each leaves at 0, and the room opens after the last
+        while (Game.Count("MeleeEnemy(Clone)") > 0)
         {
-            if (enemy.name != "MeleeEnemy(Clone)") continue;
             Assert.True(roomLock.activeSelf);
             Assert.NotNull(GameObject.Find("CombatRoom"));
-            enemy.TakeDamage(100f);
-            game.Run("wait 2");
+            HealthManager enemy = Game.Find<HealthManager>("MeleeEnemy(Clone)");
+            ShootAt(game, enemy.transform, 500);
+            Assert.Equal(0f, enemy.CurrentHealth);
+            Assert.False(enemy.gameObject.activeSelf);
         }
+        game.Run("wait 2");
         Assert.False(roomLock.activeSelf);
         Assert.Null(GameObject.Find("CombatRoom"));
+        Assert.DoesNotContain("MeleeEnemy", game.Run("show"));
     }
 
     [Fact]
@@ -161,11 +186,19 @@ public class EnemyTests
     }
 
     [Fact]
-    public void BossSpawnsOnceAndTakesStageTwoAttacksBelowSixtyPercent()
+    public void BossSpawnsOnceTakesShotsAndStageTwoAttacksBelowSixtyPercent()
     {
         using Game game = Level();
-        Game.Put("Player", 34f, 0f);
-        GameObject boss = WaitFor(game, "Boss(Clone)", 5);
+        // Into the spawn point, then back to 3 units left of the boss, inside the boss area, to shoot it
+        Game.Put("Player", 28f, 0f);
+        game.Run("hold Move 1 0");
+        GameObject boss = WaitFor(game, "Boss(Clone)", 100);
+        game.Run("hold Move -1 0");
+        while (Player.position.x > boss.transform.position.x - 3f) game.Run("wait 1");
+        game.Run("release Move");
+        ShootAt(game, boss.transform, 200, 100f);
+        Assert.True(boss.GetComponent<HealthManager>().CurrentHealth < 100f);
+
         Game.Put("Player", 28f, 0f);
         game.Run("wait 2");
         Game.Put("Player", 34f, 0f);
@@ -245,6 +278,7 @@ public class EnemyTests
         game.Run("send Boss(Clone) ShieldInctive");
         bossHealth.TakeDamage(50f);
         Assert.Contains("Boss died", game.Run("wait 1"));
+        Assert.True(boss.activeSelf);
         Assert.False(boss.GetComponent<BossController>().enabled);
         Assert.False(boss.GetComponent<EnemyMovement>().enabled);
         game.Run("wait 250");

@@ -16,11 +16,11 @@ public class LevelTests
 
     private static Transform Player => GameObject.Find("Player").transform;
 
-    // The mouse on the world point (the camera is at the origin, 108 pixels a unit)
+    // The mouse on the world point (the camera is on the player, here at the origin, 108 pixels a unit)
     private static string Mouse(float x, float y) => $"mouse {960 + x * 108} {540 + y * 108}";
 
     [Fact]
-    public void PlayerSpeedsUpToMoveSpeedStopsAndAims()
+    public void PlayerSpeedsUpToMoveSpeedStopsAndAimsAroundItself()
     {
         using Game game = Level();
         game.Run("hold Move 1 0", "wait 50");
@@ -33,7 +33,8 @@ public class LevelTests
         Assert.Equal(Vector2.zero, body.linearVelocity);
         Assert.Equal(stopped, Player.position.x);
 
-        game.Run(Mouse(stopped, 3f), "wait 1");
+        // The camera follows: 3 units above the screen's middle is 3 units above the player
+        game.Run(Mouse(0f, 3f), "wait 1");
         Vector3 up = GameObject.Find("Weapon").transform.up;
         Assert.Equal(0f, up.x, 3);
         Assert.Equal(1f, up.y, 3);
@@ -100,6 +101,17 @@ public class LevelTests
         Assert.Equal(0f, stats.GetCritChainBonus());
         for (int i = 0; i < 20; i++) stats.AddCritStack();
         Assert.Equal(0.7f, stats.GetCritChainBonus(), 4);
+    }
+
+    [Fact]
+    public void NotesPassTheAreaTriggers()
+    {
+        using Game game = Level();
+        // Walked into the combat room, the player fires right across it
+        game.Run("hold Move 1 0", "wait 115", "release Move", Mouse(3f, 0f), "press Attack", "wait 5");
+        GameObject note = GameObject.Find("Note1(Clone)");
+        Assert.NotNull(note);
+        Assert.InRange(note.transform.position.x, 11f, 14f);
     }
 
     [Fact]
