@@ -35,12 +35,13 @@ public class Scenes
     private static readonly int PlayerLayer = LayerMask.NameToLayer("Player");
     private static readonly int EnemyLayer = LayerMask.NameToLayer("Enemy");
     private static readonly int ObstacleLayer = LayerMask.NameToLayer("Obstacle");
+    private static readonly int BulletLayer = LayerMask.NameToLayer("PlayerBullet");
     private static readonly int AreaLayer = LayerMask.NameToLayer("Ignore Raycast");
 
     public Scenes()
     {
         // The project's layer collision matrix
-        Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("PlayerBullet"), AreaLayer);
+        Physics2D.IgnoreLayerCollision(BulletLayer, AreaLayer);
         string folder = AppContext.BaseDirectory;
         input = InputActionAsset.FromJson(File.ReadAllText(Path.Combine(folder, "GameInput.inputactions")));
         move = InputActionReference.Create(input.FindAction("Player/Move"));
@@ -85,7 +86,7 @@ public class Scenes
         // Prefabs
         for (int i = 0; i < 4; i++)
         {
-            notePrefabs[i] = Prefab("Note" + (i + 1), layer: LayerMask.NameToLayer("PlayerBullet"));
+            notePrefabs[i] = Prefab("Note" + (i + 1), layer: BulletLayer);
             Add<Rigidbody2D>(notePrefabs[i]);
             Add<CircleCollider2D>(notePrefabs[i], new { radius = 0.2f, isTrigger = true });
             Add<SpriteRenderer>(notePrefabs[i]);

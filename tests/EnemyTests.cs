@@ -27,8 +27,6 @@ public class EnemyTests
         return GameObject.Find(name);
     }
 
-    private static Transform Player => GameObject.Find("Player").transform;
-
     // Holds Attack with the mouse on the target, as seen from the player at the camera's centre
     private static void ShootAt(Game game, Transform target, int frames, float belowHealth = 1f)
     {
@@ -36,8 +34,8 @@ public class EnemyTests
         game.Run("hold Attack");
         for (int i = 0; i < frames && target.gameObject.activeSelf && health.CurrentHealth >= belowHealth; i++)
         {
-            Vector2 aim = target.position - Player.position;
-            game.Run($"mouse {960 + aim.x * 108} {540 + aim.y * 108}", "wait 1");
+            Vector2 aim = target.position - PlayerHealth.transform.position;
+            game.Run(Game.Mouse(aim.x, aim.y), "wait 1");
         }
         game.Run("release Attack");
     }
@@ -194,7 +192,7 @@ public class EnemyTests
         game.Run("hold Move 1 0");
         GameObject boss = WaitFor(game, "Boss(Clone)", 100);
         game.Run("hold Move -1 0");
-        while (Player.position.x > boss.transform.position.x - 3f) game.Run("wait 1");
+        while (PlayerHealth.transform.position.x > boss.transform.position.x - 3f) game.Run("wait 1");
         game.Run("release Move");
         ShootAt(game, boss.transform, 200, 100f);
         Assert.True(boss.GetComponent<HealthManager>().CurrentHealth < 100f);

@@ -50,6 +50,9 @@ public sealed class Game : IDisposable
         return (place, frames);
     }
 
+    // The mouse at X Y units from the camera's centre, which is on the player in Level1 (108 pixels a unit)
+    public static string Mouse(float x, float y) => $"mouse {960 + x * 108} {540 + y * 108}";
+
     public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
     public static void Put(string name, float x, float y) => GameObject.Find(name).transform.position = new Vector3(x, y, 0f);

@@ -16,9 +16,6 @@ public class LevelTests
 
     private static Transform Player => GameObject.Find("Player").transform;
 
-    // The mouse on the world point (the camera is on the player, here at the origin, 108 pixels a unit)
-    private static string Mouse(float x, float y) => $"mouse {960 + x * 108} {540 + y * 108}";
-
     [Fact]
     public void PlayerSpeedsUpToMoveSpeedStopsAndAimsAroundItself()
     {
@@ -34,7 +31,7 @@ public class LevelTests
         Assert.Equal(stopped, Player.position.x);
 
         // The camera follows: 3 units above the screen's middle is 3 units above the player
-        game.Run(Mouse(0f, 3f), "wait 1");
+        game.Run(Game.Mouse(0f, 3f), "wait 1");
         Vector3 up = GameObject.Find("Weapon").transform.up;
         Assert.Equal(0f, up.x, 3);
         Assert.Equal(1f, up.y, 3);
@@ -45,7 +42,7 @@ public class LevelTests
     {
         using Game game = Level();
         // Down and right, where a missed note flies until it vanishes
-        game.Run(Mouse(6f, -3f), "press Attack", "wait 1");
+        game.Run(Game.Mouse(6f, -3f), "press Attack", "wait 1");
         Assert.NotNull(GameObject.Find("Note1(Clone)"));
         Assert.Null(GameObject.Find("Note2(Clone)"));
         Vector3 last = game.Follow(GameObject.Find("Note1(Clone)").transform).place;
@@ -64,7 +61,7 @@ public class LevelTests
         using Game game = Level();
         Game.Find<EnemyMovement>("SprayEnemy").enabled = false;
         Game.Put("SprayEnemy", 0f, -3f);
-        game.Run(Mouse(0f, -3f), "press Attack", "wait 40");
+        game.Run(Game.Mouse(0f, -3f), "press Attack", "wait 40");
         Assert.Equal(15f, Game.Find<HealthManager>("SprayEnemy").CurrentHealth);
         Assert.Null(GameObject.Find("Note1(Clone)"));
         Assert.Null(GameObject.Find("Note2(Clone)"));
@@ -79,7 +76,7 @@ public class LevelTests
         // A target that stays and holds its fire
         Game.Find<EnemyMovement>("SprayEnemy").enabled = false;
         Game.Put("SprayEnemy", 0f, -3f);
-        game.Run(Mouse(0f, -3f));
+        game.Run(Game.Mouse(0f, -3f));
 
         // A sure crit: 5 x 1.5
         stats.AddStat(StatType.CritChance, 0.9f);
@@ -108,7 +105,7 @@ public class LevelTests
     {
         using Game game = Level();
         // Walked into the combat room, the player fires right across it
-        game.Run("hold Move 1 0", "wait 115", "release Move", Mouse(3f, 0f), "press Attack", "wait 5");
+        game.Run("hold Move 1 0", "wait 115", "release Move", Game.Mouse(3f, 0f), "press Attack", "wait 5");
         GameObject note = GameObject.Find("Note1(Clone)");
         Assert.NotNull(note);
         Assert.InRange(note.transform.position.x, 11f, 14f);
@@ -120,7 +117,7 @@ public class LevelTests
         using Game game = Level();
         Player.GetComponent<PlayerStatsController>().hasMachineGun = true;
         // 0.5 s of held fire: a chain every 0.1 s
-        game.Run(Mouse(6f, -3f), "hold Attack", "wait 25", "release Attack");
+        game.Run(Game.Mouse(6f, -3f), "hold Attack", "wait 25", "release Attack");
         Assert.InRange(Game.Count("Note1(Clone)"), 4, 6);
     }
 
@@ -129,7 +126,7 @@ public class LevelTests
     {
         using Game game = Level();
         var boxes = GameObject.Find("Boxes").GetComponent<UnityEngine.Tilemaps.Tilemap>();
-        string shot = game.Run(Mouse(0f, 4f), "press Attack", "wait 40");
+        string shot = game.Run(Game.Mouse(0f, 4f), "press Attack", "wait 40");
         Assert.Null(boxes.GetTile(new Vector3Int(0, 4)));
         Assert.NotNull(boxes.GetTile(new Vector3Int(1, 4)));
         Assert.Contains("[FMOD] play event:/World/BoxBreak", shot);
@@ -137,7 +134,7 @@ public class LevelTests
         Assert.Null(GameObject.Find("Note2(Clone)"));
 
         // Left to the wall, well before the note's two seconds
-        game.Run(Mouse(-9f, 0f), "press Attack", "wait 1");
+        game.Run(Game.Mouse(-9f, 0f), "press Attack", "wait 1");
         (Vector3 place, int frames) = game.Follow(GameObject.Find("Note1(Clone)").transform);
         Assert.InRange(place.x, -8.8f, -8f);
         Assert.True(frames < 50);
