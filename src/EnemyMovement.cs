@@ -26,6 +26,7 @@ public class EnemyMovement : MonoBehaviour
     private Rigidbody2D rb;
     private PlayerAwarenessController pac;
     private bool isAttacking = false;
+    private bool attackStarting = false;
     private Vector2 targetDirection;
     private float changeDirectionCooldown;
     [SerializeField] private float meleeDamage = 20f;
@@ -240,9 +241,10 @@ public class EnemyMovement : MonoBehaviour
                 else
                 {
                     rb.linearVelocity = Vector2.zero;
-                    // Called every physics step while in range, so more attack coroutines can
-                    // start before isAttacking becomes true.
-                    StartCoroutine(TriggerAttackCoroutine());
+                    // Reached every physics step while in range; one attack starts until isAttacking
+                    // becomes true.
+                    if (!attackStarting)
+                        StartCoroutine(TriggerAttackCoroutine());
                 }
                 break;
 
@@ -265,9 +267,12 @@ public class EnemyMovement : MonoBehaviour
                     rb.linearVelocity = Vector2.zero;
                 }
                 break;
+
+            default:
+                rb.linearVelocity = Vector2.zero;
+                break;
         }
 
-        // Cases that are not handled, such as None, keep the velocity from the last step.
         animator.SetFloat("Speed", rb.linearVelocity.magnitude);
     }
 
@@ -318,6 +323,8 @@ public class EnemyMovement : MonoBehaviour
 
     private System.Collections.IEnumerator TriggerAttackCoroutine()
     { 
+        attackStarting = true;
+
         // Reset the trigger so it always fires next frame
         animator.ResetTrigger("Attack");
 
@@ -330,5 +337,6 @@ public class EnemyMovement : MonoBehaviour
         // Set one frame after the trigger so that movement stops only once the attack animation is
         // under way.
         isAttacking = true;
+        attackStarting = false;
     }
 }

@@ -3,6 +3,7 @@ using UnityEngine;
 public class ItemPickup : MonoBehaviour
 {
     public ItemData itemData;
+    private bool taken;
 
     /// <summary>
     /// Any collider whose own object has an InventoryManager collects the item, once, and the
@@ -13,10 +14,11 @@ public class ItemPickup : MonoBehaviour
         Debug.Log("Something entered trigger: " + other.name);
 
         InventoryManager inventory = other.GetComponent<InventoryManager>();
-        if (inventory != null)
+        if (inventory != null && !taken)
         {
+            // Destroy is deferred, so the flag keeps a second trigger in the same frame out.
+            taken = true;
             inventory.AddItem(itemData);
-            // Destroy is deferred, so a second trigger in the same frame could add the item again.
             Destroy(gameObject);
         }
     }

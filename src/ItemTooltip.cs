@@ -30,7 +30,10 @@ public class ItemTooltip : MonoBehaviour
         descriptionText.text = description;
         CurrentItem = item;
 
-        // Rebuilds immediately so the width measured below reflects the new text.
+        // Rebuilds immediately, with the earlier cap cleared, so the width measured below reflects
+        // the new text.
+        if (layoutElement != null)
+            layoutElement.preferredWidth = -1f;
         LayoutRebuilder.ForceRebuildLayoutImmediate(GetComponent<RectTransform>());
 
         if (layoutElement != null)

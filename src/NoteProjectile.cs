@@ -86,6 +86,6 @@ public class NoteProjectile : MonoBehaviour
     private void OnDestroy()
     {
         // If projectile expires without hitting, drop anyway
-        if (owner != null) owner.OnProjectileDestroyed(transform.position, hitEnemy);
+        if (owner != null) owner.OnProjectileDestroyed(this, transform.position, hitEnemy);
     }
 }

@@ -52,7 +52,6 @@ public class PlayerController : MonoBehaviour
     {
         moveAction.action.Enable();
         attackAction.action.Enable();
-        // interactAction is enabled here but not disabled in OnDisable.
         interactAction.action.Enable();
     }
 
@@ -60,6 +59,7 @@ public class PlayerController : MonoBehaviour
     {
         moveAction.action.Disable();
         attackAction.action.Disable();
+        interactAction.action.Disable();
     }
 
     void Update()

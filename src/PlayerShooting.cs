@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Audio;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Order in which the four notes fire; the values map to ChangeTemplate indices 0 to 3.
@@ -46,10 +47,10 @@ public class PlayerShooting : MonoBehaviour
     [SerializeField] private float machineGunFireRate = 0.1f; // time between shots
     private float lastShotTime;
 
-    // used to wait for projectile to hit something before continuing the sequence
-    private bool waitingForProjectile;
-    private bool lastHitEnemy;
-    private Vector2 lastDeathPosition;
+    // used to wait for projectile to hit something before continuing the sequence; kept per note,
+    // so machine gun chains that run at once each wait on their own
+    private readonly Dictionary<NoteProjectile, (Vector2 deathPos, bool hitEnemy)> endedNotes =
+        new Dictionary<NoteProjectile, (Vector2 deathPos, bool hitEnemy)>();
 
     // which template is active right now
     private AttackTemplateType currentTemplate;
@@ -140,7 +141,7 @@ public class PlayerShooting : MonoBehaviour
         if (canMachineGun)
         {
             // In machine gun mode only the cooldown limits firing, so several chains can run at
-            // once and share the waiting flags.
+            // once.
             if (Time.time - lastShotTime < machineGunFireRate)
                 return; // too soon to shoot again
 
@@ -179,11 +180,6 @@ public class PlayerShooting : MonoBehaviour
 
         for (int i = 0; i < 4; i++)
         {
-            // Cleared before each note so a stale result from the previous note cannot end the
-            // wait.
-            waitingForProjectile = true;
-            lastHitEnemy = false;
-
             // spawn the note prefab with calculated spawn rotation
             GameObject note = Instantiate(selectedNotes[i], pos, spawnRotation);
 
@@ -233,27 +229,26 @@ public class PlayerShooting : MonoBehaviour
             noteScript.Initialize(this, finalDamage, noteAttributes[i].lifetime);
 
             // wait until THIS bullet finishes (hits something or despawns)
-            while (waitingForProjectile)
+            (Vector2 deathPos, bool hitEnemy) end;
+            while (!endedNotes.Remove(noteScript, out end))
                 yield return null;
 
             // if bullet hit an enemy stop the sequence
-            if (lastHitEnemy)
+            if (end.hitEnemy)
                 break;
 
             // if missed continue from where the bullet died
-            pos = lastDeathPosition;
+            pos = end.deathPos;
         }
 
         isAttacking = false;
     }
 
     // called by NoteProjectile when it gets destroyed either by hitting stuff or timing out
-    public void OnProjectileDestroyed(Vector2 deathPos, bool hitEnemy)
+    public void OnProjectileDestroyed(NoteProjectile note, Vector2 deathPos, bool hitEnemy)
     {
         // The only way the waiting loop in AttackSequence is released.
-        lastDeathPosition = deathPos;
-        lastHitEnemy = hitEnemy;
-        waitingForProjectile = false;
+        endedNotes[note] = (deathPos, hitEnemy);
     }
 
     public void UnlockMachineGun()

@@ -77,6 +77,12 @@ public class RoomCombatController : MonoBehaviour
            lockTilemap.SetActive(false);
 
         // Clean up this controller when the room is complete
+        foreach (var sp in spawnPoints)
+        {
+            if (sp != null) sp.OnEnemySpawned -= HandleEnemySpawned;
+        }
+        if (bossSpawnPoint != null)
+            bossSpawnPoint.OnEnemySpawned -= HandleEnemySpawned;
         Destroy(gameObject);
     }
 

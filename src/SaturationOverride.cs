@@ -25,11 +25,11 @@ public class SaturationOverride : MonoBehaviour
         spriteRenderer = GetComponent<SpriteRenderer>();
 
         // create instance of material so each sprite can have unique saturation
-        if (spriteRenderer.material != null)
+        if (spriteRenderer.sharedMaterial != null)
         {
             // A per-object copy so boosts don't change every sprite sharing the material;
             // OnDestroy releases it.
-            instanceMaterial = new Material(spriteRenderer.material);
+            instanceMaterial = new Material(spriteRenderer.sharedMaterial);
             spriteRenderer.material = instanceMaterial;
         }
 

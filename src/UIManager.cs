@@ -99,6 +99,8 @@ public class UIManager : MonoBehaviour
     private void Start()
     {
         Debug.Log("[UIManager] Start called");
+        // A first scene's sceneLoaded comes before Start, so the state is reset here too.
+        CurrentState = GameState.None;
         BindUI();
         ApplySceneState();
     }
@@ -689,7 +691,7 @@ public class UIManager : MonoBehaviour
 
             case "Level1":
                 // This is reached with CurrentState set to None, whether coming from OnSceneLoaded
-                // or from the initial default, so the Gameplay transition always runs in full.
+                // or from Start, so the Gameplay transition always runs in full.
                 SetState(GameState.Gameplay);
                 break;
         }

@@ -28,6 +28,9 @@ namespace UnityEngine
             get => ownMaterial ??= new Material();
             set => ownMaterial = value;
         }
+
+        // The stand-in keeps one material per renderer and makes no copy on reading material
+        public Material sharedMaterial => material;
     }
 
     public class SpriteRenderer : Renderer

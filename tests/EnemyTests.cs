@@ -203,12 +203,16 @@ public class EnemyTests
         game.Run("wait 2");
         Assert.Equal(1, Game.Count("Boss(Clone)"));
 
-        // Stage 1 never summons
+        // Stage 1 never summons, and the boss stands still through a spiral, whose attack type is None
         Animator animator = boss.GetComponent<Animator>();
+        Rigidbody2D body = boss.GetComponent<Rigidbody2D>();
+        int spiralFrames = 0;
         for (int i = 0; i < 600; i++)
         {
             game.Run("wait 1");
             Assert.False(animator.GetBool("Spawn"));
+            spiralFrames = animator.GetBool("Swing") ? spiralFrames + 1 : 0;
+            if (spiralFrames > 1) Assert.Equal(Vector2.zero, body.linearVelocity);
         }
         boss.GetComponent<HealthManager>().TakeDamage(40f);
         WaitFor(game, "MeleeEnemy(Clone)", 1500);

@@ -116,9 +116,17 @@ public class LevelTests
     {
         using Game game = Level();
         Player.GetComponent<PlayerStatsController>().hasMachineGun = true;
-        // 0.5 s of held fire: a chain every 0.1 s
-        game.Run(Game.Mouse(6f, -3f), "hold Attack", "wait 25", "release Attack");
+        // 0.5 s of held fire, where missed notes fly until they vanish: a chain every 0.1 s
+        game.Run(Game.Mouse(6f, -2f), "hold Attack", "wait 25", "release Attack");
         Assert.InRange(Game.Count("Note1(Clone)"), 4, 6);
+
+        // Each chain waits on its own note: each first note's end lets only its own chain go on
+        for (int chains = 1; chains <= 2; chains++)
+        {
+            game.Follow(GameObject.Find("Note1(Clone)").transform);
+            game.Run("wait 1");
+            Assert.Equal(chains, Game.Count("Note2(Clone)"));
+        }
     }
 
     [Fact]
