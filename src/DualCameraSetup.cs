@@ -17,7 +17,7 @@ public class DualCameraSetup : MonoBehaviour
     [SerializeField] private Volume mainVolume;
 
     private Camera overlayCamera;
-    private UnityEngine.Rendering.Volume overlayVolume;
+    private Volume overlayVolume;
     private GameObject overlayCameraObj;
 
     private void Start()

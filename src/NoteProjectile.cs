@@ -50,7 +50,7 @@ public class NoteProjectile : MonoBehaviour
             AudioManager.instance.PlayOneShot(FMODEvents.instance.boxBreak, transform.position);
 
             //find closest world point on collider
-            Vector3 hitPos = (Vector3)collision.ClosestPoint(transform.position);
+            Vector3 hitPos = collision.ClosestPoint(transform.position);
 
             //Convert to cell in tilemap
             Vector3Int cell = tilemap.WorldToCell(hitPos);

@@ -141,19 +141,19 @@ public class PlayerController : MonoBehaviour
         Vector2 speedDif = targetVelocity - rb.linearVelocity;
 
         //if the player's input for the x diretion and the y direction is less than 0.01, the player will decelerate 
-        float accelerationRate =
+        float accelerationRateX =
         (Mathf.Abs(targetVelocity.x) > 0.01f) ? data.runAcceleration : data.runDecceleration;
 
         // Each axis picks its own rate: an axis with near-zero target speed uses deceleration,
         // even if the other axis is moving.
-        float decelerationRate =
+        float accelerationRateY =
             (Mathf.Abs(targetVelocity.y) > 0.01f) ? data.runAcceleration : data.runDecceleration;
 
         ////change the player's velocity to (targeetVelocity) to give them some momentum from  acceleration or decceleration
-        speedDif.x = Mathf.Clamp(speedDif.x, -accelerationRate * Time.fixedDeltaTime, accelerationRate * Time.fixedDeltaTime);
+        speedDif.x = Mathf.Clamp(speedDif.x, -accelerationRateX * Time.fixedDeltaTime, accelerationRateX * Time.fixedDeltaTime);
         // The velocity change per step is capped at rate times fixedDeltaTime; with rate 10 and a
         // 0.02 s step, at most 0.2 units per second change per step on each axis.
-        speedDif.y = Mathf.Clamp(speedDif.y, -decelerationRate * Time.fixedDeltaTime, decelerationRate * Time.fixedDeltaTime);
+        speedDif.y = Mathf.Clamp(speedDif.y, -accelerationRateY * Time.fixedDeltaTime, accelerationRateY * Time.fixedDeltaTime);
 
         //applies the momentume to the player
         rb.linearVelocity += speedDif;

@@ -35,9 +35,9 @@ public class PlayerStatsController : MonoBehaviour
     // tracks how many crit stacks we have for overload circuit
     private float critChainBonus;
     /// <summary>
-    /// At 0.05 per stack the cap is reached after 14 stacks, not 7.
+    /// At 0.05 per stack the cap is reached after 14 stacks.
     /// </summary>
-    private const float maxCritChain = 0.7f; // max 70% bonus (7 stacks)
+    private const float maxCritChain = 0.7f; // max 70% bonus (14 stacks)
 
     private void Awake()
     {
