@@ -13,17 +13,10 @@ using Xunit;
 /// </summary>
 public class CanvasTests
 {
-    private static Game Level(string prefs = null)
-    {
-        var game = new Game(prefs);
-        game.Run("click ButtonPlay", "wait 2");
-        return game;
-    }
-
     [Fact]
     public void InventorySlotsToggleAndSwitchTheTooltip()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         Game.Put("Player", -3f, 2f);
         game.Run("wait 2");
         Game.Put("Player", -5f, -0.3f);
@@ -49,12 +42,12 @@ public class CanvasTests
     public void VolumeSettingsReachTheMixerAndAreSaved()
     {
         string prefs = Path.GetTempFileName();
-        using (Game game = Level(prefs))
+        using (Game game = Game.Level(prefs))
         {
             game.Run("set MusicSlider 0.5", "set SFXSlider 0");
             AssertMixer(-6.02f, -80f);
         }
-        using (Game next = Level(prefs))
+        using (Game next = Game.Level(prefs))
         {
             Assert.Equal(0.5f, Game.Find<UnityEngine.UI.Slider>("MusicSlider").value);
             Assert.Equal(0f, Game.Find<UnityEngine.UI.Slider>("SFXSlider").value);
@@ -75,7 +68,7 @@ public class CanvasTests
     [Fact]
     public void DropdownSampleShowsTheErrorOrBothValues()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         var text = Game.Find<TMPro.TextMeshProUGUI>("DropdownText");
         game.Run("send DropdownSample OnButtonClick");
         Assert.Equal("Error: Please make a selection", text.text);
@@ -86,7 +79,7 @@ public class CanvasTests
     [Fact]
     public void TileReplacerSwapsPlaceholders()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         var ground = Game.Find<Tilemap>("Ground");
         game.Run("send Ground ReplaceTiles");
         for (int x = -2; x <= 2; x++) Assert.Equal("Ground", ground.GetTile(new Vector3Int(x, -1)).name);
@@ -95,7 +88,7 @@ public class CanvasTests
     [Fact]
     public void PausePanelManagerLoadsTheMainMenu()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         game.Run("send PausePanelManager MainMenu", "wait 1");
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
     }
@@ -103,7 +96,7 @@ public class CanvasTests
     [Fact]
     public void PlayerDeathShowsTheGameOverPanelOnceAndResets()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         game.Run("press Pause", "wait 1", "send Player Die");
         GameObject panel = GameObject.Find("Canvas").transform.GetChild(2).gameObject;
         Assert.Equal("GameOverPanel", panel.name);
@@ -120,7 +113,7 @@ public class CanvasTests
     [Fact]
     public void SaturationOverrideFollowsTheGlobalSaturation()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         Material material = Game.Find<SpriteRenderer>("Player").material;
         int boost = Shader.PropertyToID("_SaturationBoost");
         Assert.Equal(2f, material.GetFloat(boost));
@@ -154,7 +147,7 @@ public class CanvasTests
     [Fact]
     public void PersistentCanvasOutlivesTheReload()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         GameObject canvas = GameObject.Find("Canvas");
         game.Run("send Player TakeDamage 20", "wait 30");
         Assert.Contains("[UIManager] OnSceneLoaded: Level1", game.Output);

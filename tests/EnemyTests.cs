@@ -10,8 +10,7 @@ public class EnemyTests
 
     private static Game Level()
     {
-        var game = new Game();
-        game.Run("click ButtonPlay", "wait 2");
+        Game game = Game.Level();
         PlayerHealth.SetMaxHealth(1000f);
         return game;
     }

@@ -26,6 +26,14 @@ public sealed class Game : IDisposable
         Host = new GameHost();
     }
 
+    // A run that has clicked Play and is in Level1
+    public static Game Level(string prefsFile = null)
+    {
+        var game = new Game(prefsFile);
+        game.Run("click ButtonPlay", "wait 2");
+        return game;
+    }
+
     // All that the run has printed
     public string Output => output.ToString();
 

@@ -7,19 +7,12 @@ using Xunit;
 /// </summary>
 public class LevelTests
 {
-    private static Game Level()
-    {
-        var game = new Game();
-        game.Run("click ButtonPlay", "wait 2");
-        return game;
-    }
-
     private static Transform Player => GameObject.Find("Player").transform;
 
     [Fact]
     public void PlayerSpeedsUpToMoveSpeedStopsAndAimsAroundItself()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         game.Run("hold Move 1 0", "wait 50");
         Rigidbody2D body = Player.GetComponent<Rigidbody2D>();
         Assert.Equal(5f, body.linearVelocity.x, 2);
@@ -40,7 +33,7 @@ public class LevelTests
     [Fact]
     public void NotesFollowTheTemplateOneAfterAnother()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         // Down and right, where a missed note flies until it vanishes
         game.Run(Game.Mouse(6f, -3f), "press Attack", "wait 1");
         Assert.NotNull(GameObject.Find("Note1(Clone)"));
@@ -58,7 +51,7 @@ public class LevelTests
     [Fact]
     public void ANoteThatHitsAnEnemyDamagesItAndEndsTheChain()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         Game.Find<EnemyMovement>("SprayEnemy").enabled = false;
         Game.Put("SprayEnemy", 0f, -3f);
         game.Run(Game.Mouse(0f, -3f), "press Attack", "wait 40");
@@ -70,7 +63,7 @@ public class LevelTests
     [Fact]
     public void DamageRulesCritBerserkerAndOverload()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         var stats = Player.GetComponent<PlayerStatsController>();
         HealthManager target = Game.Find<HealthManager>("SprayEnemy");
         // A target that stays and holds its fire
@@ -103,7 +96,7 @@ public class LevelTests
     [Fact]
     public void NotesPassTheAreaTriggers()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         // Walked into the combat room, the player fires right across it
         game.Run("hold Move 1 0", "wait 115", "release Move", Game.Mouse(3f, 0f), "press Attack", "wait 5");
         GameObject note = GameObject.Find("Note1(Clone)");
@@ -114,7 +107,7 @@ public class LevelTests
     [Fact]
     public void MachineGunFiresOnItsOwnCooldown()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         Player.GetComponent<PlayerStatsController>().hasMachineGun = true;
         // 0.5 s of held fire, where missed notes fly until they vanish: a chain every 0.1 s
         game.Run(Game.Mouse(6f, -2f), "hold Attack", "wait 25", "release Attack");
@@ -132,7 +125,7 @@ public class LevelTests
     [Fact]
     public void NotesBreakBoxesPassThePlayerAndFenceAndVanishOnWalls()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         var boxes = GameObject.Find("Boxes").GetComponent<UnityEngine.Tilemaps.Tilemap>();
         string shot = game.Run(Game.Mouse(0f, 4f), "press Attack", "wait 40");
         Assert.Null(boxes.GetTile(new Vector3Int(0, 4)));
@@ -151,7 +144,7 @@ public class LevelTests
     [Fact]
     public void ChestOpensOnceNextToThePlayer()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         Game.Put("Player", -5f, -0.3f);
         game.Run("wait 1", "press Interact", "wait 1");
         Assert.True(Game.Find<Animator>("Chest").GetBool("open"));
@@ -162,7 +155,7 @@ public class LevelTests
     [Fact]
     public void SynergiesApplyShowTheirIconsAndAreRemoved()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         var stats = Player.GetComponent<PlayerStatsController>();
         var health = Player.GetComponent<HealthManager>();
         string[] names = { "MachineGun", "GlassEngine", "BerserkerCore", "ColossusShots", "OverloadCircuit" };
@@ -187,7 +180,7 @@ public class LevelTests
     [Fact]
     public void ItemPickupGoesIntoTheInventory()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         Game.Put("Player", -3f, 2f);
         game.Run("wait 2");
         Assert.Equal("Tuning Fork", Player.GetComponent<InventoryManager>().items[0].itemName);
@@ -197,7 +190,7 @@ public class LevelTests
     [Fact]
     public void SpikesHurtEveryHalfSecondWhileEnabled()
     {
-        using Game game = Level();
+        using Game game = Game.Level();
         var health = Player.GetComponent<HealthManager>();
         health.SetMaxHealth(100f);
         game.Run("wait 30");

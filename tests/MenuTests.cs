@@ -61,8 +61,7 @@ public class MenuTests
     [Fact]
     public void PauseStopsTimeAndPlayerInputUntilPressedAgain()
     {
-        using var game = new Game();
-        game.Run("click ButtonPlay", "wait 2");
+        using var game = Game.Level();
         string paused = game.Run("press Pause", "wait 1", "show");
         Assert.Contains("ui PanelPause ButtonMainMenu\n", paused);
         Assert.Contains("[FMOD] play event:/UI/Pause", paused);
@@ -77,9 +76,8 @@ public class MenuTests
     public void InventoryOpensClosesAndHidesTheHintForGood()
     {
         string prefs = Path.GetTempFileName();
-        using (var game = new Game(prefs))
+        using (var game = Game.Level(prefs))
         {
-            game.Run("click ButtonPlay", "wait 2");
             string open = game.Run("press Inventory", "wait 1", "show");
             Assert.Contains("ui PanelInventory\n", open);
             Assert.Contains("[FMOD] play event:/UI/InventoryOpen", open);
